@@ -24,6 +24,7 @@ using Selrevan.Client.Common.Forms;
 using System.Windows.Forms;
 using Application = System.Windows.Application;
 using Selrevan.Client.Common.Forms.Entity;
+using Log = Selrevan.Client.Common.Log;
 
 namespace Selrevan.Client.Plat
 {

@@ -10,22 +10,18 @@ using Xceed.Wpf.AvalonDock;
 using System.Threading;
 using Selrevan.Client.InfrastructureEntity;
 using Selrevan.Client.Common;
-using Selrevan.Client.InfrastructureEntity.Protocol.Encode;
 using Selrevan.Client.IFramework;
 using Selrevan.Client.Common.Controls;
 using Selrevan.Client.Common.Consts;
 using Selrevan.Client.InfrastructureEntity.Protocol;
 using Selrevan.Client.Framework.Entity;
 using Selrevan.Client.Framework;
-using Selrevan.Client.InfrastructureEntity.Protocol.Decode;
 using Selrevan.Client.Plat.Forms;
 using System.Windows.Threading;
 using System.Windows.Controls.Primitives;
 using Selrevan.Client.Common.Forms;
-using Selrevan.Client.Framework.Interface;
 using Selrevan.Client.InfrastructureEntity.Protocol.System;
 using System.Xml.Linq;
-using Selrevan.Client.Framework.Logs.Log4Net;
 
 namespace Selrevan.Client.Plat
 {
@@ -777,6 +773,12 @@ namespace Selrevan.Client.Plat
             itemViewVer.Header = Utils.Localize("ui.system.about");
             itemViewVer.Click += new RoutedEventHandler(imViewVer_Click);
             mms.Add(itemViewVer);
+
+            MenuItem itemSysVer = new MenuItem();
+            itemSysVer.Name = "imSysVer";
+            itemSysVer.Header = Utils.Localize("ui.system.getSystemVersion");
+            itemSysVer.Click += (s, args) => GetSysVerReq();
+            mms.Add(itemSysVer);
         }
 
         private void imPluginOrder_Click(object sender, RoutedEventArgs e)

@@ -14,17 +14,13 @@ namespace Selrevan.Client.Plat
     using Microsoft.Win32;
     using Selrevan.Client.Common;
     using Selrevan.Client.Common.Controls;
-    using Selrevan.Client.Common.Dialogs;
     using Selrevan.Client.Common.Properties;
-    using Selrevan.Client.Common.Statics;
     using Selrevan.Client.Framework;
     using Selrevan.Client.Framework.Entity;
     using Selrevan.Client.IFramework;
     using Selrevan.Client.InfrastructureEntity.Entity;
     using Selrevan.Client.InfrastructureEntity.Protocol;
     using Selrevan.Client.Plat.Entity;
-    using Selrevan.Client.Plat.Services;
-    using Selrevan.Client.Plat.Views;
     using MachineEntity = Selrevan.Client.Plat.Entity.MachineEntity;
 
     /// <summary>

@@ -22,26 +22,14 @@ using Selrevan.Client.Common.Log;
 using Selrevan.Client.Framework;
 using Selrevan.Client.Framework.Entity;
 using Selrevan.Client.IFramework;
-using Selrevan.Client.Infrastructure.SecureLibrary;
 using Selrevan.Client.InfrastructureEntity.Entity;
 using Selrevan.Client.InfrastructureEntity.Protocol;
 using Selrevan.Client.InfrastructureEntity.Protocol.Analysis;
-using Selrevan.Client.InfrastructureEntity.Protocol.DM;
-using Selrevan.Client.Plat.ChildForm;
 using Selrevan.Client.Plat.Entity;
-using Selrevan.Client.Plat.Protocol.Event;
-using Selrevan.Client.Plat.Reporting;
-using Selrevan.Client.Plugins.DeviceManage;
 using Selrevan.Client.Plugins.UserManage.Entity;
-using Selrevan.Client.UpdateService;
-using User = Selrevan.Client.Framework.User;
 using Xceed.Wpf.AvalonDock.Layout;
 using System.Configuration;
-using Selrevan.Client.InfrastructureEntity.Protocol.Interlock;
-using Selrevan.Client.Plugins.Analysis.Controls;
 using System.Windows.Media.Animation;
-using Selrevan.Client.InfrastructureEntity.Protocol.Config;
-using Xceed.Wpf.AvalonDock.Layout.Serialization;
 using System.Text.RegularExpressions;
 
 namespace Selrevan.Client.Plat
@@ -532,8 +520,8 @@ namespace Selrevan.Client.Plat
                     GetIoEventLogRespInfo resp = null;
                     // Waits up to 10000 ms; on any other result, or an error that is logged, an
                     // empty id is returned.
-                    if (tcpNetworkService.Send<GetIoEventLogReqInfo, GetIoEventLogRespInfo>(request, out resp, 10000)
-                         == ClientSyncMessageStatCode.OK)
+                    if (tcpNetworkService.Send<GetIoEventLogReqInfo, GetIoEventLogRespInfo>(request, ref resp, 10000)
+                         == ClientSyncMessageStatCode.__ClientSyncMessageSuccess)
                     {
                         // Takes the id of the first event returned in the window.
                         id = resp.body.ioeventlogs[0].id;
@@ -765,7 +753,7 @@ namespace Selrevan.Client.Plat
             }
 
             // 显示窗体 
-            MainWindow.ShowWindowAsync(hWnd, SW_MAXIMIZE);
+            MainWindow.ShowWindowAsync(hWnd, SW_SHOWMAXIMIZED);
         }
 
         private void GisBtn_Click(object sender, RoutedEventArgs e)

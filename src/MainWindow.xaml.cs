@@ -14,26 +14,16 @@ using System.Collections.ObjectModel;
 using Infrastructure;
 using Microsoft.Windows.Shell;
 using Selrevan.Client.Common;
-using Selrevan.Client.Common.Components;
 using Selrevan.Client.Common.Consts;
-using Selrevan.Client.Common.Crypto;
 using Selrevan.Client.Common.FTP;
-using Selrevan.Client.Common.Helper;
 using Selrevan.Client.Common.Log;
-using Selrevan.Client.Common.Messages;
-using Selrevan.Client.Common.Messages.Handlers;
 using Selrevan.Client.Common.Voice;
 using Selrevan.Client.Framework;
 using Selrevan.Client.Framework.Entity;
-using Selrevan.Client.Framework.MessageCompress;
-using Selrevan.Client.Framework.MessageEncryption;
-using Selrevan.Client.Framework.MessageSerialize;
-using Selrevan.Client.Framework.TcpNetwork;
 using Selrevan.Client.IFramework;
 using Selrevan.Client.InfrastructureEntity;
-using Selrevan.Client.InfrastructureEntity.Protocol.Event;
-using Selrevan.Client.InfrastructureEntity.Protocol.GetDictionaryRespInfo;
-using Selrevan.Client.InfrastructureEntity.Protocol.StatNotifyRespInfo;
+using static Selrevan.Client.InfrastructureEntity.Protocol.GetDictionaryRespInfo;
+using static Selrevan.Client.InfrastructureEntity.Protocol.StatNotifyRespInfo;
 using Selrevan.Client.InfrastructureEntity.Protocol.System;
 using Selrevan.Client.Plat.Entity;
 using Xceed.Wpf.AvalonDock.Layout;
@@ -41,16 +31,7 @@ using Selrevan.Client.Common.Controls;
 using Selrevan.Client.Common.Forms.Entity;
 using Selrevan.Client.Common.Forms;
 using System.Net.Sockets;
-using Selrevan.Client.Common.WCF;
-using Selrevan.Client.Common.Log.Entity;
-using Selrevan.Client.Common.Log.DBService;
-using Selrevan.Client.Common.Log.Helper;
-using Selrevan.Client.InfrastructureEntity.Event;
 using System.Diagnostics;
-using Selrevan.Client.Framework.Service.ServiceForm;
-using Selrevan.Client.Plat.Utility;
-using Selrevan.Client.Common.Forms.Entity.PO;
-using Selrevan.Client.Common.Forms.SPF;
 
 namespace Selrevan.Client.Plat
 {
@@ -345,9 +326,9 @@ namespace Selrevan.Client.Plat
         #region timer执行方法
         private void licTimer_Tick(object e, EventArgs handler)
         {
-            // Any status other than Normal ends the session; the work is marshalled to the UI
+            // Any status other than Succeed ends the session; the work is marshalled to the UI
             // thread because it touches windows.
-            if (PCInfo.CreateInstance().CheckLicense() != LicenseStatus.Normal)
+            if (PCInfo.CreateInstance().CheckLicense() != LicenseStatus.Succeed)
             {
                 this.Dispatcher.Invoke(new Action(() =>
                 {
@@ -781,7 +762,8 @@ namespace Selrevan.Client.Plat
         {
             OutOfTime,//定时退出
             ClickExitButton,//点击退出按钮退出
-            Other//空
+            Other,//空
+            ClickResertButton//点击重启按钮退出
         }
         #endregion
     }

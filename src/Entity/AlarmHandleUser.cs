@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Configuration;
 using System.Collections;
 
-using Xceed.Wpf.AvalonDock.Layout.Serialization;
 using Xceed.Wpf.AvalonDock;
 using Xceed.Wpf.AvalonDock.Layout;
 using Selrevan.Client.IFramework;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Selrevan.Client.InfrastructureEntity.Video;
 
 namespace Selrevan.Client.Plat.Entity
 {
@@ -207,46 +206,6 @@ namespace Selrevan.Client.Plat.Entity
         /// 监控机器列表
         /// </summary>
         public List<MachineEntity> localmachines { get; set; }
-    }
-
-
-    public class MonitorPluginEntity
-    {
-        /// <summary>
-        /// False until a caller sets IsSIDWIN; pluginName and pluginTitle stay null until assigned.
-        /// </summary>
-        private bool isSidWIN = false;
-        private string pluginName;
-        private string pluginTitle;
-
-        public MonitorPluginEntity()
-        { }
-
-        /// <summary>
-        /// The finalizer is empty, so it frees nothing.
-        /// </summary>
-        ~MonitorPluginEntity()
-        {
-            
-        }
-
-        public bool IsSIDWIN
-        {
-            get { return isSidWIN; }
-            set { isSidWIN = value; }
-        }
-
-        public string PluginName
-        {
-            get { return pluginName; }
-            set { pluginName = value; }
-        }
-
-        public string PluginTitle
-        {
-            get { return pluginTitle; }
-            set { pluginTitle = value; }
-        }
     }
 
     public class PlayBackEntity

@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using Selrevan.Client.InfrastructureEntity.Protocol.System.GetSysVersionRespInfo;
+using static Selrevan.Client.InfrastructureEntity.Protocol.System.GetSysVersionRespInfo;
 using System.Collections.ObjectModel;
 
 namespace Selrevan.Client.Plat.Forms

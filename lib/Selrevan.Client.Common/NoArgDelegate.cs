@@ -1,0 +1,4 @@
+namespace Selrevan.Client.Common
+{
+    public delegate void NoArgDelegate();
+}
