@@ -8,5 +8,15 @@ namespace Selrevan.Client.IFramework
         event HideStatusBarEventHandler HideStatusBarEvent;
 
         event ShowStatusBarEventHandler ShowStatusBarEvent;
+
+        /// <summary>
+        /// Hides the information area (raises HideStatusBarEvent).
+        /// </summary>
+        void HideStatusBar();
+
+        /// <summary>
+        /// Shows the information area again (raises ShowStatusBarEvent).
+        /// </summary>
+        void ShowStatusBar();
     }
 }

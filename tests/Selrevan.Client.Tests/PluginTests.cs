@@ -25,6 +25,7 @@ namespace Selrevan.Client.Tests
                 "<PluginRegister><Plugins>" +
                 "<Plugin name=\"AlarmHandleUser\" class=\"Selrevan.Client.Plat.Entity.AlarmHandleUser\" assembly=\"Selrevan.Client.Plat.exe\" path=\"" + AppDomain.CurrentDomain.BaseDirectory + "\" title=\"Alarm\" description=\"Handling\" defaultstartup=\"true\" background=\"true\" rescode=\"R1\" order=\"3\" group=\"G1\"/>" +
                 "<Plugin name=\"Present\" class=\"X.Present\" assembly=\"Present.dll\" title=\"Present\"/>" +
+                "<Plugin name=\"Missing\" class=\"X.Missing\" assembly=\"Missing.dll\" title=\"Missing\"/>" +
                 "</Plugins><Groups><Group name=\"G1\" title=\"Group one\"/></Groups>" +
                 "<MonitorPlugins><MonitorPlugin name=\"M1\" title=\"Monitor\" issidwin=\"true\"/></MonitorPlugins></PluginRegister>");
             PluginRegisterFilePathManager.assemblyInstallConfigPath = folder;
@@ -49,8 +50,9 @@ namespace Selrevan.Client.Tests
             Assert.Equal(3, plugin.Seq);
             Assert.Equal("G1", plugin.Group);
             Assert.Null(PluginRegisterDiscover.GetPlugin("Unknown"));
-            Assert.Equal(2, PluginRegisterDiscover.GetPluginList(folder).Count);
-            Assert.Equal("Present", Assert.Single(PluginRegisterDiscover.GetPluginListFromPath(folder)).PluginName);
+            Assert.Equal(3, PluginRegisterDiscover.GetPluginList(folder).Count);
+            Assert.Contains(PluginRegisterDiscover.GetPluginListFromPath(folder), p => p.PluginName == "Present");
+            Assert.DoesNotContain(PluginRegisterDiscover.GetPluginListFromPath(folder), p => p.PluginName == "Missing");
             Assert.Equal("Group one", Assert.Single(PluginRegisterDiscover.GetPluginGroupList()).Value);
             MonitorPluginEntity monitor = Assert.Single(PluginRegisterDiscover.GetMonitorVersionPlugins());
             Assert.True(monitor.IsSIDWIN);

@@ -4,8 +4,8 @@ using Selrevan.Client.IFramework;
 namespace Selrevan.Client.Framework
 {
     /// <summary>
-    /// The information area (operation log and event grids). The main window hides and shows the
-    /// area itself; nothing raises the two events yet.
+    /// The information area (operation log and event grids). A plug-in hides or shows it through this
+    /// service; the main window's handlers of the two events do the layout.
     /// </summary>
     public class StatusBarService : IStatusBarService
     {
@@ -23,5 +23,23 @@ namespace Selrevan.Client.Framework
         public event HideStatusBarEventHandler HideStatusBarEvent;
 
         public event ShowStatusBarEventHandler ShowStatusBarEvent;
+
+        public void HideStatusBar()
+        {
+            HideStatusBarEventHandler handler = HideStatusBarEvent;
+            if (handler != null)
+            {
+                handler();
+            }
+        }
+
+        public void ShowStatusBar()
+        {
+            ShowStatusBarEventHandler handler = ShowStatusBarEvent;
+            if (handler != null)
+            {
+                handler();
+            }
+        }
     }
 }
