@@ -41,6 +41,7 @@ namespace Selrevan.Client.Stubs
             AddMapIconGroupHandlers();
             AddMachinesHandlers();
             AddEventsHandlers();
+            AddCachesHandlers();
         }
 
         /// <summary>
@@ -109,6 +110,12 @@ namespace Selrevan.Client.Stubs
                 ClientConnection connection = new ClientConnection(client);
                 lock (sync)
                 {
+                    if (listener != acceptListener)
+                    {
+                        // Accepted while Stop ran: Stop has already closed the others.
+                        client.Close();
+                        return;
+                    }
                     connections.Add(connection);
                 }
                 WriteLog("client connected: " + client.Client.RemoteEndPoint);
