@@ -1,78 +1,40 @@
 // Stands in for the docking library (Xceed.Wpf.AvalonDock), which no registry reachable here serves;
 // written from its callers. Each named theme here shows the one plain dictionary, Themes/PlainTheme.xaml.
-using System;
-
 namespace Xceed.Wpf.AvalonDock.Themes
 {
-    public class VS2010Theme : Theme
+    public class VS2010Theme : PlainTheme
     {
-        public override Uri GetResourceUri()
-        {
-            return new Uri(PlainThemeUri, UriKind.Relative);
-        }
     }
 
-    public class ExpressionLightTheme : Theme
+    public class ExpressionLightTheme : PlainTheme
     {
-        public override Uri GetResourceUri()
-        {
-            return new Uri(PlainThemeUri, UriKind.Relative);
-        }
     }
 
-    public class ExpressionDarkTheme : Theme
+    public class ExpressionDarkTheme : PlainTheme
     {
-        public override Uri GetResourceUri()
-        {
-            return new Uri(PlainThemeUri, UriKind.Relative);
-        }
     }
 
-    public class AeroTheme : Theme
+    public class AeroTheme : PlainTheme
     {
-        public override Uri GetResourceUri()
-        {
-            return new Uri(PlainThemeUri, UriKind.Relative);
-        }
     }
 
-    public class MetroTheme : Theme
+    public class MetroTheme : PlainTheme
     {
-        public override Uri GetResourceUri()
-        {
-            return new Uri(PlainThemeUri, UriKind.Relative);
-        }
     }
 
-    public class BlackPearlMetroTheme : Theme
+    public class BlackPearlMetroTheme : PlainTheme
     {
-        public override Uri GetResourceUri()
-        {
-            return new Uri(PlainThemeUri, UriKind.Relative);
-        }
     }
 
-    public class BluePearlMetroTheme : Theme
+    public class BluePearlMetroTheme : PlainTheme
     {
-        public override Uri GetResourceUri()
-        {
-            return new Uri(PlainThemeUri, UriKind.Relative);
-        }
     }
 
-    public class GoldPearlMetroTheme : Theme
+    public class GoldPearlMetroTheme : PlainTheme
     {
-        public override Uri GetResourceUri()
-        {
-            return new Uri(PlainThemeUri, UriKind.Relative);
-        }
     }
 
-    public class DreamBlueTheme : Theme
+    public class DreamBlueTheme : PlainTheme
     {
-        public override Uri GetResourceUri()
-        {
-            return new Uri(PlainThemeUri, UriKind.Relative);
-        }
     }
 }

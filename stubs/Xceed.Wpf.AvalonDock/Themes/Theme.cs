@@ -7,9 +7,15 @@ namespace Xceed.Wpf.AvalonDock.Themes
     /// <summary>A theme is a resource dictionary that DockingManager.Theme merges into the manager's resources.</summary>
     public abstract class Theme
     {
-        /// <summary>The dictionary that every theme of this assembly returns.</summary>
-        internal const string PlainThemeUri = "/Xceed.Wpf.AvalonDock;component/Themes/PlainTheme.xaml";
-
         public abstract Uri GetResourceUri();
+    }
+
+    /// <summary>The one plain dictionary that every named theme of this assembly shows.</summary>
+    public abstract class PlainTheme : Theme
+    {
+        public override Uri GetResourceUri()
+        {
+            return new Uri("/Xceed.Wpf.AvalonDock;component/Themes/PlainTheme.xaml", UriKind.Relative);
+        }
     }
 }
