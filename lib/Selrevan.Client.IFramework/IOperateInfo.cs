@@ -7,6 +7,16 @@ namespace Selrevan.Client.IFramework
     {
         string FuncName { get; }
 
+        string ModuleName { get; }
+
+        string OperateDescr { get; }
+
+        string OperDate { get; }
+
         ServerMessageStatCode SrvStatCode { get; }
+
+        int BizErrorCode { get; }
+
+        NotifyMessageStatus Status { get; }
     }
 }

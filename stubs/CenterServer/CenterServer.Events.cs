@@ -46,12 +46,14 @@ namespace Selrevan.Client.Stubs
             pushed.Body.type = eventproperty;
             pushed.Body.eventproperty = eventproperty;
             pushed.Body.level = level;
+            pushed.Body.rnname = text;
+            pushed.Body.sname = "";
             if (machine != null)
             {
                 pushed.Body.macid = (string)machine["id"];
                 pushed.Body.macname = (string)machine["name"];
                 pushed.Body.mactypename = (string)machine["mactypename"];
-                pushed.Body.sname = (string)machine["descr"];
+                pushed.Body.sname = (string)machine["descr"] ?? "";
             }
             lock (sync)
             {

@@ -56,6 +56,23 @@ namespace Selrevan.Client.Tests
         }
 
         [Fact]
+        public void StartUpDictionaryServesTheEventKindsWithoutAnotherRequest()
+        {
+            TcpNetwork network = fixture.Connect();
+            GlobalDataService service = NewService(network);
+
+            service.InitNetWork();
+            service.RefreshGlobalData(GlobalDataEnum.DIC_ITEM);
+            object loaded = service.GetGlobalData(GlobalDataEnum.DIC_ITEM);
+            network.Close();
+
+            Assert.IsType<GetDictionaryRespInfo>(loaded);
+            Assert.Same(loaded, service.GetGlobalData(GlobalDataEnum.Dictionary));
+            Assert.Same(loaded, service.GetGlobalData(GlobalDataEnum.DictionaryList));
+            Assert.True(service.IsValid());
+        }
+
+        [Fact]
         public void LoadWithoutAnAnswerLeavesTheCacheStateFalse()
         {
             GlobalDataService service = NewService(new TcpNetwork());

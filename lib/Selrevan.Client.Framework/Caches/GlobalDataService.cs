@@ -54,7 +54,7 @@ namespace Selrevan.Client.Framework
 
         public object GetGlobalData(GlobalDataEnum dataType)
         {
-            return Get(dataType.ToString(), () => RefreshGlobalData(dataType));
+            return Get(KeyOf(dataType), () => RefreshGlobalData(dataType));
         }
 
         public object GetGlobalDataGroup(GlobalDataEnum dataType, int versionType)
@@ -90,7 +90,7 @@ namespace Selrevan.Client.Framework
                 case GlobalDataEnum.DIC_ITEM:
                 case GlobalDataEnum.Dictionary:
                 case GlobalDataEnum.DictionaryList:
-                    Keep(dataType.ToString(), Load<GetDictionaryReqInfo, GetDictionaryRespInfo>(new GetDictionaryReqInfo()));
+                    Keep(KeyOf(dataType), Load<GetDictionaryReqInfo, GetDictionaryRespInfo>(new GetDictionaryReqInfo()));
                     break;
                 case GlobalDataEnum.GroupManageLists:
                     GetGroupRespInfo groups = Load<GetGroupReqInfo, GetGroupRespInfo>(new GetGroupReqInfo());
@@ -196,6 +196,15 @@ namespace Selrevan.Client.Framework
             {
                 container.RemoveService(typeof(ICCTVPlaySetting));
             }
+        }
+
+        /// <summary>
+        /// The one dictionary reply serves DIC_ITEM, Dictionary and DictionaryList alike.
+        /// </summary>
+        private static string KeyOf(GlobalDataEnum dataType)
+        {
+            return dataType == GlobalDataEnum.Dictionary || dataType == GlobalDataEnum.DictionaryList
+                ? GlobalDataEnum.DIC_ITEM.ToString() : dataType.ToString();
         }
 
         private object Get(string key, Action load)
