@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using Selrevan.Client.Framework;
 using Selrevan.Client.Framework.Entity;
@@ -24,6 +25,7 @@ namespace Selrevan.Client.Tests
             File.WriteAllText(Path.Combine(folder, PluginRegisterDiscover.RegisterFileName),
                 "<PluginRegister><Plugins>" +
                 "<Plugin name=\"AlarmHandleUser\" class=\"Selrevan.Client.Plat.Entity.AlarmHandleUser\" assembly=\"Selrevan.Client.Plat.exe\" path=\"" + AppDomain.CurrentDomain.BaseDirectory + "\" title=\"Alarm\" description=\"Handling\" defaultstartup=\"true\" background=\"true\" rescode=\"R1\" order=\"3\" group=\"G1\"/>" +
+                "<Plugin name=\"Recording\" class=\"Selrevan.Client.Tests.RecordingPlugin\" assembly=\"Selrevan.Client.Tests.dll\" path=\"" + AppDomain.CurrentDomain.BaseDirectory + "\" title=\"Recording\"/>" +
                 "<Plugin name=\"Present\" class=\"X.Present\" assembly=\"Present.dll\" title=\"Present\"/>" +
                 "<Plugin name=\"Missing\" class=\"X.Missing\" assembly=\"Missing.dll\" title=\"Missing\"/>" +
                 "</Plugins><Groups><Group name=\"G1\" title=\"Group one\"/></Groups>" +
@@ -50,7 +52,7 @@ namespace Selrevan.Client.Tests
             Assert.Equal(3, plugin.Seq);
             Assert.Equal("G1", plugin.Group);
             Assert.Null(PluginRegisterDiscover.GetPlugin("Unknown"));
-            Assert.Equal(3, PluginRegisterDiscover.GetPluginList(folder).Count);
+            Assert.Equal(4, PluginRegisterDiscover.GetPluginList(folder).Count);
             Assert.Contains(PluginRegisterDiscover.GetPluginListFromPath(folder), p => p.PluginName == "Present");
             Assert.DoesNotContain(PluginRegisterDiscover.GetPluginListFromPath(folder), p => p.PluginName == "Missing");
             Assert.Equal("Group one", Assert.Single(PluginRegisterDiscover.GetPluginGroupList()).Value);
@@ -110,6 +112,67 @@ namespace Selrevan.Client.Tests
             Hashtable sent = new Hashtable { { "Command", "Test" } };
             container.RaisePlatBusEvent(sent);
             Assert.Same(sent, received);
+        }
+
+        [Fact]
+        public void ManagerHandsABusEventToTheLoadedPlugins()
+        {
+            SelrevanContainer container = new SelrevanContainer();
+            PluginManager manager = new PluginManager(container);
+            Assert.True(manager.LoadPlugin("Recording"));
+            Hashtable sent = new Hashtable { { "Command", "Test" } };
+
+            container.RaisePlatBusEvent(sent);
+
+            Assert.Same(sent, Assert.Single(((RecordingPlugin)manager.GetPluginInstance("Recording")).Received));
+        }
+    }
+
+    /// <summary>
+    /// A plug-in that keeps the bus events it is handed.
+    /// </summary>
+    public class RecordingPlugin : IPlugin
+    {
+        public readonly List<Hashtable> Received = new List<Hashtable>();
+
+        public event EventHandler<EventArgs> Loading;
+
+        public event EventHandler<EventArgs> Loaded;
+
+        public event EventHandler<EventArgs> UnLoading;
+
+        public event EventHandler<EventArgs> UnLoaded;
+
+        public string Name { get; set; }
+
+        public System.Configuration.Configuration Config { get; set; }
+
+        public PluginStatus Status { get; set; }
+
+        public bool IsUIPlugin
+        {
+            get { return false; }
+        }
+
+        public void Load()
+        {
+        }
+
+        public void Show()
+        {
+        }
+
+        public void UnShow()
+        {
+        }
+
+        public void UnLoad()
+        {
+        }
+
+        public void OnPlatBusEventProcess(Hashtable param)
+        {
+            Received.Add(param);
         }
     }
 }

@@ -19,10 +19,19 @@ namespace Selrevan.Client.Framework
         private readonly ISelrevanContainer container;
         private readonly Dictionary<string, PluginEntity> subscriptions = new Dictionary<string, PluginEntity>();
         private readonly Dictionary<string, IPlugin> loadedPlugins = new Dictionary<string, IPlugin>();
+        private readonly HashSet<string> unShownPlugins = new HashSet<string>();
 
+        /// <summary>Hands every event of the container's platform bus to the loaded plug-ins.</summary>
         public PluginManager(ISelrevanContainer container)
         {
             this.container = container;
+            container.PlatBusEventRised += param =>
+            {
+                foreach (IPlugin plugin in loadedPlugins.Values.ToList())
+                {
+                    plugin.OnPlatBusEventProcess(param);
+                }
+            };
         }
 
         /// <summary>Adds (or replaces) a subscription: an entry that LoadPlugin uses before the registry's.</summary>
@@ -142,13 +151,14 @@ namespace Selrevan.Client.Framework
             }
         }
 
-        /// <summary>Calls UnShow; the plug-in stays loaded.</summary>
+        /// <summary>Calls UnShow; the plug-in stays loaded and is shown again when its document comes back.</summary>
         public void UnShowPlugin(string pluginName)
         {
             IPlugin plugin;
             if (loadedPlugins.TryGetValue(pluginName, out plugin))
             {
                 plugin.UnShow();
+                unShownPlugins.Add(pluginName);
             }
         }
 
@@ -159,6 +169,7 @@ namespace Selrevan.Client.Framework
             if (loadedPlugins.TryGetValue(pluginName, out plugin))
             {
                 loadedPlugins.Remove(pluginName);
+                unShownPlugins.Remove(pluginName);
                 plugin.UnLoad();
             }
         }
@@ -173,7 +184,7 @@ namespace Selrevan.Client.Framework
             return PluginRegisterDiscover.GetPlugin(pluginName);
         }
 
-        /// <summary>Adds the plug-in as a document (id = its name) unless it is there, and activates it; with no content area, calls Show.</summary>
+        /// <summary>Adds the plug-in as a document (id = its name) unless it is there, and activates it (calling Show when it was un-shown); with no content area, calls Show.</summary>
         private void ShowDocument(string pluginName, IPlugin plugin)
         {
             IMainContentAreaService contentArea = container.GetService(typeof(IMainContentAreaService)) as IMainContentAreaService;
@@ -188,6 +199,10 @@ namespace Selrevan.Client.Framework
                 contentArea.Add(pluginName, entity == null ? pluginName : entity.Title, plugin);
             }
             contentArea.Active(pluginName);
+            if (unShownPlugins.Remove(pluginName))
+            {
+                plugin.Show();
+            }
         }
     }
 }

@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Windows;
+using System.Windows.Controls;
 using Selrevan.Client.IFramework;
 using Xceed.Wpf.AvalonDock;
 using Xceed.Wpf.AvalonDock.Layout;
@@ -9,12 +10,14 @@ namespace Selrevan.Client.Framework
     /// <summary>
     /// The document area: documents of the DockingManager, known by id (their ContentId). In
     /// big-screen mode the main window hides the docking area and shows the monitor control in its
-    /// place, which stays where it is; documents then open floating.
+    /// place: the document of the registry's big-screen monitor plug-in (issidwin) is shown in that
+    /// control, the other documents open floating.
     /// </summary>
     public class MainContentAreaLayoutDocumentPane : IMainContentAreaService
     {
         private readonly DockingManager dockManager;
-        private readonly UIElement monitorControl;
+        private readonly ContentControl monitorControl;
+        private LayoutDocument monitorDocument;
 
         public MainContentAreaLayoutDocumentPane(DockingManager dockManager)
         {
@@ -22,7 +25,7 @@ namespace Selrevan.Client.Framework
         }
 
         /// <summary>Big-screen mode: the monitor control takes the docking area's place.</summary>
-        public MainContentAreaLayoutDocumentPane(DockingManager dockManager, UIElement monitorControl)
+        public MainContentAreaLayoutDocumentPane(DockingManager dockManager, ContentControl monitorControl)
             : this(dockManager)
         {
             this.monitorControl = monitorControl;
@@ -31,6 +34,12 @@ namespace Selrevan.Client.Framework
         public void Add(string id, string title, object content)
         {
             LayoutDocument document = new LayoutDocument { ContentId = id, Title = title, Content = content };
+            if (monitorControl != null && PluginRegisterDiscover.GetMonitorVersionPlugins().Exists(m => m.IsSIDWIN && m.PluginName == id))
+            {
+                monitorDocument = document;
+                monitorControl.Content = content;
+                return;
+            }
             dockManager.AddDocument(document);
             if (monitorControl != null)
             {
@@ -87,7 +96,8 @@ namespace Selrevan.Client.Framework
 
         private LayoutDocument Find(string id)
         {
-            return dockManager.Documents.FirstOrDefault(d => d.ContentId == id);
+            return dockManager.Documents.FirstOrDefault(d => d.ContentId == id)
+                ?? (monitorDocument != null && monitorDocument.ContentId == id ? monitorDocument : null);
         }
     }
 }
