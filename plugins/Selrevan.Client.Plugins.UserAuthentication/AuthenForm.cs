@@ -152,10 +152,22 @@ namespace Selrevan.Client.Plugins.UserAuthentication
             return GetType().FullName;
         }
 
+        /// <summary>
+        /// On opening, tells why the operator must log in again when the program restarted itself after a
+        /// reconnect (App.config relogintip = 1), and writes 0 back.
+        /// </summary>
         protected override void OnSourceInitialized(EventArgs e)
         {
             base.OnSourceInitialized(e);
             HwndSource.FromHwnd(new WindowInteropHelper(this).Handle).AddHook(WindowProc);
+            if (ConfigurationManager.AppSettings["relogintip"] == "1")
+            {
+                ShowJustTipMsg(Utils.Localize("ui.login.relogintip"));
+                Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+                config.AppSettings.Settings["relogintip"].Value = "0";
+                config.Save(ConfigurationSaveMode.Modified);
+                ConfigurationManager.RefreshSection("appSettings");
+            }
         }
 
         /// <summary>

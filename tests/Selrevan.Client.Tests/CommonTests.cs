@@ -39,15 +39,18 @@ namespace Selrevan.Client.Tests
         [Fact]
         public void EveryTextHasTheSamePlaceholdersInBothLanguages()
         {
-            ResourceSet neutral = Strings.ResourceManager.GetResourceSet(CultureInfo.InvariantCulture, true, true);
-            ResourceSet english = Strings.ResourceManager.GetResourceSet(new CultureInfo("en-US"), true, false);
-
-            foreach (DictionaryEntry entry in neutral)
+            foreach (ResourceManager table in new[] { Strings.ResourceManager, Selrevan.Client.Plat.Properties.Resources.ResourceManager })
             {
-                string key = (string)entry.Key;
-                string translated = english.GetString(key);
-                Assert.True(translated != null, key + " has no en-US text");
-                Assert.True(Placeholders((string)entry.Value) == Placeholders(translated), key + " has other placeholders in en-US");
+                ResourceSet neutral = table.GetResourceSet(CultureInfo.InvariantCulture, true, true);
+                ResourceSet english = table.GetResourceSet(new CultureInfo("en-US"), true, false);
+
+                foreach (DictionaryEntry entry in neutral)
+                {
+                    string key = (string)entry.Key;
+                    string translated = english.GetString(key);
+                    Assert.True(translated != null, key + " has no en-US text");
+                    Assert.True(Placeholders((string)entry.Value) == Placeholders(translated), key + " has other placeholders in en-US");
+                }
             }
         }
 
