@@ -12,16 +12,12 @@ namespace Infrastructure
     public static class MiniDump
     {
         /// <summary>
-        /// MINIDUMP_TYPE flags.
+        /// MINIDUMP_TYPE flags (only the one the program passes).
         /// </summary>
         [Flags]
         public enum Option : uint
         {
-            Normal = 0x0000,
-            WithDataSegs = 0x0001,
-            WithFullMemory = 0x0002,
-            WithHandleData = 0x0004,
-            WithThreadInfo = 0x1000
+            Normal = 0x0000
         }
 
         [DllImport("dbghelp.dll", SetLastError = true)]

@@ -1,13 +1,11 @@
 // Stand-in for the center server, which is not part of this project: the events it is told to push
-// (rs_stat_notify), getalarmactive_req and getioeventlog_req answered from those events.
+// (rs_stat_notify) and getalarmactive_req answered from those events.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Selrevan.Client.InfrastructureEntity.Protocol;
-using Selrevan.Client.InfrastructureEntity.Protocol.Analysis;
 
 namespace Selrevan.Client.Stubs
 {
@@ -19,20 +17,18 @@ namespace Selrevan.Client.Stubs
         private void AddEventsHandlers()
         {
             handlers.Add("getalarmactive_req", GetAlarmActive);
-            handlers.Add("getioeventlog_req", GetIoEventLog);
         }
 
         /// <summary>
         /// Pushes an rs_stat_notify to every connected client, filled from the machine with that address
         /// (or whose address the realnode address "machine#node" starts with), and keeps it for the
-        /// active alarms and the event log. Returns the number of clients it was sent to.
+        /// active alarms. Returns the number of clients it was sent to.
         /// </summary>
         public int Notify(string addr, int eventproperty, int level, string text)
         {
             JObject machine = Rows("machines").FirstOrDefault(row => addr == (string)row["address"] || addr.StartsWith((string)row["address"] + "#"));
             PushedEvent pushed = new PushedEvent();
             pushed.Time = DateTime.Now;
-            pushed.Machine = machine;
             StatNotifyRespInfo notify = new StatNotifyRespInfo();
             notify.head.fc = "rs_stat_notify";
             notify.head.type = ProtocolBase.Protocol_Type.StatNotify;
@@ -98,63 +94,13 @@ namespace Selrevan.Client.Stubs
         }
 
         /// <summary>
-        /// The pushed events, newest first, that match the cond (empty strings and Int32.MinValue match
-        /// any; status is not kept for events and is not checked), one page of them.
-        /// </summary>
-        private ProtocolBase GetIoEventLog(ClientConnection connection, JObject request)
-        {
-            GetIoEventLogReqInfo.GetIoEventLogReqBody body = request.ToObject<GetIoEventLogReqInfo>().body;
-            GetIoEventLogReqInfo.GetIoEventLogReqCond cond = body.cond;
-            DateTime start;
-            DateTime end;
-            bool hasStart = DateTime.TryParse(cond.starttime, CultureInfo.CurrentCulture, DateTimeStyles.None, out start);
-            bool hasEnd = DateTime.TryParse(cond.endtime, CultureInfo.CurrentCulture, DateTimeStyles.None, out end);
-            List<PushedEvent> matching;
-            lock (sync)
-            {
-                matching = pushedEvents.Where(pushed => Matches(cond.id, pushed.Body.eventno.ToString())
-                    && (!hasStart || pushed.Time >= start)
-                    && (!hasEnd || pushed.Time <= end)
-                    && Matches(cond.mactypeno, pushed.Machine == null ? int.MinValue : ((int?)pushed.Machine["mactypeno"] ?? int.MinValue))
-                    && Matches(cond.iotypeno, pushed.Body.rniotypeno)
-                    && Matches(cond.eventno, pushed.Body.eventno)
-                    && Matches(cond.eventlevel, pushed.Body.level)
-                    && Matches(cond.eventtype, pushed.Body.eventproperty)
-                    && Matches(cond.eventvalue, pushed.Body.value)
-                    && Matches(cond.rnaddr, pushed.Body.addr)
-                    && Matches(cond.rnname, pushed.Body.rnname)
-                    && Matches(cond.macaddr, pushed.Machine == null ? null : (string)pushed.Machine["address"])
-                    && Matches(cond.macname, pushed.Body.macname))
-                    .Reverse()
-                    .ToList();
-            }
-            int pageSize = body.page == null || body.page.pgsize <= 0 ? matching.Count : body.page.pgsize;
-            int pageIndex = body.page == null ? 1 : Math.Max(1, body.page.pgindex);
-            GetIoEventLogRespInfo reply = new GetIoEventLogRespInfo();
-            foreach (PushedEvent pushed in matching.Skip((pageIndex - 1) * pageSize).Take(pageSize))
-            {
-                GetIoEventLogRespInfo.GetIoEventLog log = new GetIoEventLogRespInfo.GetIoEventLog();
-                log.id = pushed.Body.eventno.ToString();
-                reply.body.ioeventlogs.Add(log);
-            }
-            return reply;
-        }
-
-        private static bool Matches(int condition, int value)
-        {
-            return condition == int.MinValue || condition == value;
-        }
-
-        /// <summary>
-        /// One pushed event: its body, when it was pushed and the machine it was filled from.
+        /// One pushed event: its body and when it was pushed.
         /// </summary>
         private class PushedEvent
         {
             public StatNotifyRespInfo.StatNotifyRespBody Body;
 
             public DateTime Time;
-
-            public JObject Machine;
         }
     }
 }

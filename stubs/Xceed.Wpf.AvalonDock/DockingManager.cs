@@ -67,16 +67,6 @@ namespace Xceed.Wpf.AvalonDock
             }
         }
 
-        /// <summary>The document of the selected tab, or null.</summary>
-        public LayoutDocument ActiveDocument
-        {
-            get
-            {
-                TabItem tab = tabControl.SelectedItem as TabItem;
-                return tab == null ? null : (LayoutDocument)tab.Tag;
-            }
-        }
-
         /// <summary>Adds the document as a tab (it does not select it); a document already added is left as it is.</summary>
         public void AddDocument(LayoutDocument document)
         {
@@ -173,7 +163,7 @@ namespace Xceed.Wpf.AvalonDock
             StackPanel header = new StackPanel() { Orientation = Orientation.Horizontal };
             header.Children.Add(title);
             header.Children.Add(closeButton);
-            TabItem tab = new TabItem() { Header = header, Tag = document };
+            TabItem tab = new TabItem() { Header = header };
             tab.SetBinding(ContentControl.ContentProperty, new Binding("Content") { Source = document });
             return tab;
         }

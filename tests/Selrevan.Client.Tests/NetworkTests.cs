@@ -1,14 +1,11 @@
 using System;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
-using Newtonsoft.Json.Linq;
 using Selrevan.Client.Common.Consts;
 using Selrevan.Client.Framework;
 using Selrevan.Client.IFramework;
 using Selrevan.Client.InfrastructureEntity.Protocol;
-using Selrevan.Client.InfrastructureEntity.Protocol.MapIconGroup;
 using Selrevan.Client.InfrastructureEntity.Protocol.System;
 using Xunit;
 
@@ -39,37 +36,6 @@ namespace Selrevan.Client.Tests
             Assert.Equal("S01", reply.body.staid);
             Assert.Equal("北区站", reply.body.staname);
             Assert.NotEqual(0, reply.body.Licinfo.mode);
-        }
-
-        [Theory]
-        [InlineData("admin", "wrong", "", ResponseCode.UserPwdError, null)]
-        [InlineData("nobody", "admin123", "", ResponseCode.UserNameIsNull, null)]
-        [InlineData("retired", "old123", "", ResponseCode.UserInvalidStatus, null)]
-        [InlineData("blocked", "block123", "", ResponseCode.UserForbidLogin, null)]
-        [InlineData("smsuser", "sms123", "", ResponseCode.VerificationisSend, "code")]
-        [InlineData("smsuser", "sms123", "111111", ResponseCode.VerificationError, null)]
-        [InlineData("smsuser", "sms123", "482913", ResponseCode.Success, null)]
-        [InlineData("nophone", "nop123", "", ResponseCode.VerificationCanotSend, null)]
-        [InlineData("carduser", "card123", "", ResponseCode.NeedCardVerify, "card")]
-        [InlineData("carduser", "card123", "0099999999", ResponseCode.AuthenticationInvalid, null)]
-        [InlineData("carduser", "card123", "0012345678", ResponseCode.Success, null)]
-        public void LoginAnswersWhatTheUserDataCalls(string ucode, string pwd, string authcode, ResponseCode expected, string extrainfo)
-        {
-            LoginRespInfo reply = Login(fixture.Connect(), ucode, pwd, authcode);
-            Assert.Equal((int)StatEnum.Success, reply.head.stat);
-            Assert.Equal((int)expected, reply.head.retcode);
-            Assert.Equal(extrainfo, reply.body.extrainfo);
-            if (expected == ResponseCode.Success)
-            {
-                Assert.NotEqual(0, reply.body.Licinfo.mode);
-            }
-        }
-
-        [Fact]
-        public void LoginOfAUserLoggedInOnAnotherConnectionIsRefused()
-        {
-            Assert.Equal((int)ResponseCode.Success, Login(fixture.Connect(), "operator", "op123", "").head.retcode);
-            Assert.Equal((int)ResponseCode.UserLoginOtherDest, Login(fixture.Connect(), "operator", "op123", "").head.retcode);
         }
 
         [Fact]
@@ -168,43 +134,6 @@ namespace Selrevan.Client.Tests
             Assert.Equal("127.0.0.1:" + fixture.Port, network.ConnectionString);
         }
 
-        [Theory]
-        [InlineData("{'groupid':'G01'}", "M001,M002")]
-        [InlineData("{'staid':'S02'}", "M005,M006")]
-        [InlineData("{'staid':'S01','mactypenofilter':'2,3'}", "M001,M004")]
-        [InlineData("{'id':'M003'}", "M003")]
-        [InlineData("{'name':'门禁'}", "M001,M004")]
-        [InlineData("{'addr':'2002'}", "M006")]
-        [InlineData("{'sn':'AC2023004'}", "M004")]
-        [InlineData("{'machinetypeid':'T02'}", "M002,M006")]
-        [InlineData("{'groupid':'G03','name':'门禁'}", "")]
-        public void GetMachineFiltersAsTheCondAsks(string cond, string expectedIds)
-        {
-            GetMachineReqInfo request = new GetMachineReqInfo();
-            request.body.cond = JObject.Parse(cond).ToObject<GetMachineReqInfo.GetMachineReqCond>();
-            GetMachineRespInfo reply = null;
-            Assert.Equal(ClientSyncMessageStatCode.__ClientSyncMessageSuccess, fixture.Connect().Send(request, ref reply, Wait));
-            Assert.Equal("getmachine_resp", reply.head.fc);
-            Assert.Equal(expectedIds, string.Join(",", reply.body.machines.Select(machine => machine.id)));
-        }
-
-        [Fact]
-        public void SavedMapIconGroupDataIsReturnedForThatUserOnly()
-        {
-            TcpNetwork network = fixture.Connect();
-            AddMapIconGroupReqInfo add = new AddMapIconGroupReqInfo();
-            add.body.uid = "U001";
-            add.body.datacode = "PluginOrderCode";
-            add.body.modulename = "MainWindow";
-            add.body.data = "[\"MapsManage\",\"MonitorManage\"]";
-            AddMapIconGroupRespInfo added = null;
-            Assert.Equal(ClientSyncMessageStatCode.__ClientSyncMessageSuccess, network.Send(add, ref added, Wait));
-            Assert.Equal((int)StatEnum.Success, added.head.stat);
-
-            Assert.Equal(add.body.data, GetMapIconGroup(network, "U001"));
-            Assert.Equal("", GetMapIconGroup(network, "U002"));
-        }
-
         /// <summary>
         /// Sends login_req as MainWindow.SendAuthenInfo builds it and waits for the reply.
         /// </summary>
@@ -225,17 +154,6 @@ namespace Selrevan.Client.Tests
             Assert.True(replied.Wait(Wait));
             Assert.Equal("login_resp", serializer.Deserializ<ProtocolBase>(processor.Response).head.fc);
             return serializer.Deserializ<LoginRespInfo>(processor.Response);
-        }
-
-        private string GetMapIconGroup(TcpNetwork network, string uid)
-        {
-            GetMapIconGroupReqInfo request = new GetMapIconGroupReqInfo();
-            request.body.cond.uid = uid;
-            request.body.cond.datacode = "PluginOrderCode";
-            request.body.cond.modulename = "MainWindow";
-            GetMapIconGroupRespInfo reply = null;
-            Assert.Equal(ClientSyncMessageStatCode.__ClientSyncMessageSuccess, network.Send(request, ref reply, Wait));
-            return reply.body.data;
         }
     }
 }

@@ -9,15 +9,8 @@ namespace Selrevan.Client.Framework
     /// </summary>
     public class StatusBarService : IStatusBarService
     {
-        private readonly ISelrevanContainer container;
-        private readonly DataGrid operateGrid;
-        private readonly DataGrid eventGrid;
-
         public StatusBarService(ISelrevanContainer container, DataGrid operateGrid, DataGrid eventGrid)
         {
-            this.container = container;
-            this.operateGrid = operateGrid;
-            this.eventGrid = eventGrid;
         }
 
         public event HideStatusBarEventHandler HideStatusBarEvent;

@@ -8,11 +8,8 @@ namespace Selrevan.Client.Framework
     /// </summary>
     public class ToolBarTrayToolBarService : IToolBarService
     {
-        private readonly ToolBarTray toolBarTray;
-
         public ToolBarTrayToolBarService(ToolBarTray toolBarTray)
         {
-            this.toolBarTray = toolBarTray;
         }
     }
 }

@@ -77,15 +77,6 @@ namespace Xceed.Wpf.AvalonDock.Layout
 
         internal TabItem Tab { get; set; }
 
-        /// <summary>Closes the document through its manager (DocumentClosing, then DocumentClosed); nothing when not added.</summary>
-        public void Close()
-        {
-            if (Manager != null)
-            {
-                Manager.Close(this);
-            }
-        }
-
         /// <summary>Moves the document from its tab into its own window; nothing when not added.</summary>
         public void Float()
         {
