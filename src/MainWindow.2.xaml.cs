@@ -405,7 +405,11 @@ namespace Selrevan.Client.Plat
                     }
                 }
             }
-            catch { }
+            catch (Exception e)
+            {
+                response.StatusCode = (int)HttpStatusCode.InternalServerError;
+                Log.WinLog.WriteError(e.Message + "===>" + e.StackTrace);
+            }
 
             responseString.AppendLine(DateTime.Now.ToString());
 

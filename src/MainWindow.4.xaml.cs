@@ -177,7 +177,7 @@ namespace Selrevan.Client.Plat
                 }
                 else
                 {
-                    eventListWithGroupName.Insert(0, model.Add(item, ""));
+                    eventListWithGroupName.Add(model.Add(item, ""));
                 }
             }
             // Clearing ItemsSource first makes the grid re-read the rebuilt list even when the
@@ -185,22 +185,23 @@ namespace Selrevan.Client.Plat
             this.dgEvent.ItemsSource = null;
             if (EventInfoFilter)
             {
-                foreach (StatNotifyRespBodyWithGroupName item in eventListWithGroupName)
+                foreach (StatNotifyRespBodyWithGroupName item in eventListWithGroupName.Reverse())
                 {
                     // An empty or missing machine filter accepts every address. A level or type of
                     // -1 means any. All three conditions must hold for a row to be kept.
                     if (userEventfilterLocalConfigEntity.localmachines == null || userEventfilterLocalConfigEntity.localmachines.Count <= 0
-                        || userEventfilterLocalConfigEntity.localmachines.Find(x => item.addr.IndexOf(x.Address.Contains("#") ? string.Format("{0}-", x.Address) : string.Format("{0}#", x.Address)) == 0) != null)
+                        || userEventfilterLocalConfigEntity.localmachines.Find(x => item.addr == x.Address || item.addr.IndexOf(x.Address.Contains("#") ? string.Format("{0}-", x.Address) : string.Format("{0}#", x.Address)) == 0) != null)
                     {
                         if (userEventfilterLocalConfigEntity.eventlevel == -1 || userEventfilterLocalConfigEntity.eventlevel == item.level)
                         {
-                            if (userEventfilterLocalConfigEntity.eventtype == -1 || userEventfilterLocalConfigEntity.eventtype == item.eventproperty)
+                            if (userEventfilterLocalConfigEntity.eventtype == -1 || userEventfilterLocalConfigEntity.eventtype == item.type)
                             {
                                 lock (EventFilterList)
                                 {
                                     // EventFilterList is not cleared between ticks. An address and
                                     // time pair already present is skipped, so the filtered view
-                                    // accumulates new events across ticks without duplicates.
+                                    // accumulates new events across ticks without duplicates. The
+                                    // list is walked oldest first, so the newest row ends on top.
                                     if (EventFilterList.FirstOrDefault(x => x.addr == item.addr && x.time == item.time) == null)
                                     {
                                         EventFilterList.Insert(0, item);

@@ -134,20 +134,22 @@ namespace Selrevan.Client.Plat
                                 }
                             }), null);
                         }
-                        // The count and the blinking light are updated right after the update is
-                        // queued, so the count checked here can be from before the queued rows are
-                        // added.
+                        // The count and the blinking light are queued after the update, so they
+                        // read the list on its own thread once the queued rows are added.
                         txtActiveAlarm.Dispatcher.BeginInvoke(dispatcherActiveAlarmCountDelegate, null);
                         // An empty list stops the warning light, and any other count starts it;
                         // both calls do nothing if the light is already in that state.
-                        if (globalDataService.GetActiveAlarmList().Count == 0)
+                        txtActiveAlarm.Dispatcher.BeginInvoke(new Action(() =>
                         {
-                            StopEventLinkStoryboard();
-                        }
-                        else
-                        {
-                            BeginEventLinkStoryboard();
-                        }
+                            if (globalDataService.GetActiveAlarmList().Count == 0)
+                            {
+                                StopEventLinkStoryboard();
+                            }
+                            else
+                            {
+                                BeginEventLinkStoryboard();
+                            }
+                        }), null);
                     }
                 }
             }

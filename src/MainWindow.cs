@@ -173,7 +173,7 @@ namespace Selrevan.Client.Plat
                     this.closeCCTV();
                     shutdownMode = AppShutdownMode.ClickResertButton;
                     Application.Current.Shutdown();
-                    // The new process is started from the current directory, and its exe name
+                    // The new process is started from the exe's own folder, and its exe name
                     // comes from the entry assembly's name.
                     ResertSystem();
                 }
@@ -184,7 +184,7 @@ namespace Selrevan.Client.Plat
         {
             var _fileName = Assembly.GetEntryAssembly().FullName;
             var _exec = System.Environment.CurrentDirectory;
-            System.Diagnostics.Process.Start(System.Environment.CurrentDirectory + string.Format("\\{0}.exe", Assembly.GetEntryAssembly().GetName().Name));
+            System.Diagnostics.Process.Start(System.Windows.Forms.Application.StartupPath + string.Format("\\{0}.exe", Assembly.GetEntryAssembly().GetName().Name));
         }
 
         private void ChangeLanguage_Click(object sender, RoutedEventArgs e)
@@ -403,7 +403,7 @@ namespace Selrevan.Client.Plat
                         continue;
                     }
                     if (userEventfilterLocalConfigEntity.localmachines != null && userEventfilterLocalConfigEntity.localmachines.Count > 0
-                        && userEventfilterLocalConfigEntity.localmachines.Find(new Predicate<MachineEntity>(x => item.addr.IndexOf(x.Address.Contains("#") ? x.Address + "-" : x.Address + "#") == 0)) == null)
+                        && userEventfilterLocalConfigEntity.localmachines.Find(new Predicate<MachineEntity>(x => item.addr == x.Address || item.addr.IndexOf(x.Address.Contains("#") ? x.Address + "-" : x.Address + "#") == 0)) == null)
                     {
                         continue;
                     }
@@ -656,7 +656,7 @@ namespace Selrevan.Client.Plat
                     // event enters EventFilterList only if a full rebuild would also keep it. Keep
                     // the two sets of rules in step.
                     if (userEventfilterLocalConfigEntity.localmachines != null && userEventfilterLocalConfigEntity.localmachines.Count > 0
-                    && userEventfilterLocalConfigEntity.localmachines.Find(new Predicate<MachineEntity>(x => info.addr.IndexOf(x.Address.Contains("#") ? x.Address + "-" : x.Address + "#") == 0)) == null)
+                    && userEventfilterLocalConfigEntity.localmachines.Find(new Predicate<MachineEntity>(x => info.addr == x.Address || info.addr.IndexOf(x.Address.Contains("#") ? x.Address + "-" : x.Address + "#") == 0)) == null)
                     {
                         // Returning here is safe because the event has already been added to
                         // eventList and eventListWithGroupName above. Only the filtered view skips
@@ -667,9 +667,9 @@ namespace Selrevan.Client.Plat
                     {
                         return;
                     }
-                    // The same setting is compared against item.type in the rebuild but against
-                    // info.eventproperty here.
-                    if (userEventfilterLocalConfigEntity.eventtype != -1 && userEventfilterLocalConfigEntity.eventtype != info.eventproperty)
+                    // The type setting holds a value of the "eventtype" dictionary, so it is
+                    // compared against info.type, as in the rebuild.
+                    if (userEventfilterLocalConfigEntity.eventtype != -1 && userEventfilterLocalConfigEntity.eventtype != info.type)
                     {
                         return;
                     }
