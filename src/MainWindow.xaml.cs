@@ -733,6 +733,36 @@ namespace Selrevan.Client.Plat
                 ShowAuthenWindow(String.Empty);
             }
         }
+
+        /// <summary>
+        /// 显示登录窗口
+        /// The login plug-in has registered its IAuthenticationFormService in the container on Load.
+        /// Its window is shown modeless, because the login code hides it and shows it again; a
+        /// non-empty msg is shown in the window's message line.
+        /// </summary>
+        private void ShowAuthenWindow(string msg)
+        {
+            if (authForm == null)
+            {
+                authForm = container.GetService(typeof(IAuthenticationFormService)) as IAuthenticationFormService;
+                ShowTipMsg += authForm.ShowTipMsg;
+                ShowJustTipMsg += authForm.ShowJustTipMsg;
+            }
+
+            // Each successful connect (the first one, opened by the login window, and every
+            // reconnect) sends the login request from tcpNetworkService_ConnectionSucceedEvent.
+            if (_isInitConnectionSucceedEvent == false)
+            {
+                tcpNetworkService.ConnectionSucceedEvent += new ConnectionSucceedHandler(tcpNetworkService_ConnectionSucceedEvent);
+                _isInitConnectionSucceedEvent = true;
+            }
+
+            authForm.AuthenForm.Show();
+            if (!string.IsNullOrEmpty(msg))
+            {
+                authForm.ShowTipMsg(msg, false);
+            }
+        }
         #endregion
 
         #region DetailInfo

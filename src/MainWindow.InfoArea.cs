@@ -765,5 +765,22 @@ namespace Selrevan.Client.Plat
             url = ConfigurationManager.AppSettings["GISLink"] == null ? url : ConfigurationManager.AppSettings["GISLink"];
             NavigationAndActiveURL(url);
         }
+
+        /// <summary>
+        /// 打开网页
+        /// Shows the URL in a browser document of the content area, whose id is the URL; an open
+        /// document of that URL is only activated.
+        /// </summary>
+        private void NavigationAndActiveURL(string url)
+        {
+            var contentAreaService = container.GetService(typeof(IMainContentAreaService)) as IMainContentAreaService;
+            if (contentAreaService.Get(url) == null)
+            {
+                WebBrowser browser = new WebBrowser();
+                browser.Navigate(url);
+                contentAreaService.Add(url, url, browser);
+            }
+            contentAreaService.Active(url);
+        }
     }
 }

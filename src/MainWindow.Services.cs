@@ -295,6 +295,11 @@ namespace Selrevan.Client.Plat
 
         #region Treading funs
         /// <summary>
+        /// Set by the start-up cache loads (ThreadFinish) to release InitGlobalDataService.
+        /// </summary>
+        private AutoResetEvent myEvent = new AutoResetEvent(false);
+
+        /// <summary>
         /// This uses the container's global data service, which is the one registered in
         /// InitFoundationService.
         /// </summary>
