@@ -145,7 +145,7 @@ namespace Selrevan.Client.Plat
                 ProtocolBase pamretheader = serializer.Deserializ<ProtocolBase>(msg);
                 if (pamretheader.head.fc == "getmachine_resp" && pamretheader.head.stat == 0)
                 {
-                    var ret = (GetMachineRespInfo)serializer.Deserializ<GetMachineRespInfo>(msg);
+                    var ret = serializer.Deserializ<GetMachineRespInfo>(msg);
                     List<GetMachineRespInfo.GetMachine> infoList = ret.body.machines;
                     if (infoList != null)
                     {

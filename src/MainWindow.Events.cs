@@ -83,7 +83,7 @@ namespace Selrevan.Client.Plat
                 {
 
                     StatNotifyRespBodyWithGroupName model = new StatNotifyRespBodyWithGroupName();
-                    IGlobalDataService gds = ((System.IServiceProvider)container).GetService(typeof(IGlobalDataService)) as IGlobalDataService;
+                    IGlobalDataService gds = container.GetService(typeof(IGlobalDataService)) as IGlobalDataService;
                     Selrevan.Client.InfrastructureEntity.Entity.MachineEntity machine = new Selrevan.Client.InfrastructureEntity.Entity.MachineEntity();
                     if (item.addr.Contains("#"))
                     {
@@ -160,7 +160,7 @@ namespace Selrevan.Client.Plat
             foreach (StatNotifyRespInfo.StatNotifyRespBody item in noTimelyEventList)
             {
                 StatNotifyRespBodyWithGroupName model = new StatNotifyRespBodyWithGroupName();
-                IGlobalDataService gds = ((System.IServiceProvider)container).GetService(typeof(IGlobalDataService)) as IGlobalDataService;
+                IGlobalDataService gds = container.GetService(typeof(IGlobalDataService)) as IGlobalDataService;
                 Selrevan.Client.InfrastructureEntity.Entity.MachineEntity machine = new Selrevan.Client.InfrastructureEntity.Entity.MachineEntity();
 
                 if (item.addr.Contains("#"))
@@ -377,7 +377,7 @@ namespace Selrevan.Client.Plat
                 // unavailable, the field stays null and the lookup is retried on the next call.
                 if (_eventPropertys == null)
                 {
-                    IGlobalDataService gds = ((System.IServiceProvider)container).GetService(typeof(IGlobalDataService)) as IGlobalDataService;
+                    IGlobalDataService gds = container.GetService(typeof(IGlobalDataService)) as IGlobalDataService;
                     if (null != gds)
                     {
                         GetDictionaryRespInfo obj = gds.GetGlobalData(GlobalDataEnum.Dictionary) as GetDictionaryRespInfo;
@@ -521,7 +521,7 @@ namespace Selrevan.Client.Plat
 
         private void GetActiveAlarm()
         {
-            INetworkService ins = ((System.IServiceProvider)container).GetService(typeof(INetworkService)) as INetworkService;
+            INetworkService ins = container.GetService(typeof(INetworkService)) as INetworkService;
             if (ins != null && ins.IsOpen)
             {
                 GetAlarmActiveReqInfo getAlarmActiveReqInfo = new GetAlarmActiveReqInfo();

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel.Design;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -43,39 +42,39 @@ namespace Selrevan.Client.Plat
             // container.
             container.PlatBusEventRised += new PlatBusEventHandler(container_PlatBusEventRised);
             this.pluginManager = new PluginManager(container);
-            ((IServiceContainer)this.container).AddService(typeof(IPluginManager), this.pluginManager);
+            this.container.AddService(typeof(IPluginManager), this.pluginManager);
 
             //2.JSON序列化服务
             jsonSerilizer = new JsonSerializer();
-            ((IServiceContainer)this.container).AddService(typeof(IJsonSerializerService), this.jsonSerilizer);
+            this.container.AddService(typeof(IJsonSerializerService), this.jsonSerilizer);
 
             //3.协议处理器工厂            
             msgProcFactoryService = new SelrevanMessageProcessorFactory();
-            ((IServiceContainer)this.container).AddService(typeof(ISelrevanMessageProcessorFactory), msgProcFactoryService);
+            this.container.AddService(typeof(ISelrevanMessageProcessorFactory), msgProcFactoryService);
 
             //4.加码服务
             encryptionService = new EncryptionService();
-            ((IServiceContainer)this.container).AddService(typeof(IEncryptionService), this.encryptionService);
+            this.container.AddService(typeof(IEncryptionService), this.encryptionService);
 
             //5. 压缩解压服务
             compressService = new CompressService();
-            ((IServiceContainer)this.container).AddService(typeof(ICompressService), this.compressService);
+            this.container.AddService(typeof(ICompressService), this.compressService);
 
             //6.设备服务
             deviceService = new LocalDeviceService();
-            ((IServiceContainer)this.container).AddService(typeof(ILocalDeviceService), this.deviceService);
+            this.container.AddService(typeof(ILocalDeviceService), this.deviceService);
 
             //7.本地存储服务.
             localStorageService = new LocalStorageService();
-            ((IServiceContainer)this.container).AddService(typeof(ILocalStorageService), this.localStorageService);
+            this.container.AddService(typeof(ILocalStorageService), this.localStorageService);
 
             //8.本地签入签出
             localUpDownService = new DataUpDownService();
-            ((IServiceContainer)this.container).AddService(typeof(IDataUpDownService), this.localUpDownService);
+            this.container.AddService(typeof(IDataUpDownService), this.localUpDownService);
 
             //9.读卡服务
             localReadCardService = new ReadCardService();
-            ((IServiceContainer)this.container).AddService(typeof(IReadCardService), this.localReadCardService);
+            this.container.AddService(typeof(IReadCardService), this.localReadCardService);
 
             #endregion
 
@@ -83,11 +82,11 @@ namespace Selrevan.Client.Plat
 
             //3.全局缓存服务.
             globalDataService = new GlobalDataService(container);
-            ((IServiceContainer)this.container).AddService(typeof(IGlobalDataService), this.globalDataService);
+            this.container.AddService(typeof(IGlobalDataService), this.globalDataService);
 
             //4.CCTV断流设定服务“大画面监控设定服务”。
             CCTVPlaySetting = new CCTVPlaySetting(container);
-            ((IServiceContainer)this.container).AddService(typeof(ICCTVPlaySetting), this.CCTVPlaySetting);
+            this.container.AddService(typeof(ICCTVPlaySetting), this.CCTVPlaySetting);
 
             #endregion
 
@@ -95,12 +94,12 @@ namespace Selrevan.Client.Plat
 
             //1.导航服务
             this.navigationService = new NavigationWrapPanel(this.wpNavigation);
-            ((IServiceContainer)this.container).AddService(typeof(INavigationService), this.navigationService);
+            this.container.AddService(typeof(INavigationService), this.navigationService);
             navigationService.NavigationEventRised += new NavigationEventHandle(navigationService_NavigationEventRised);
 
             //2.菜单栏服务
             this.mainMenuService = new MainMenu(this.mainMenu);
-            ((IServiceContainer)this.container).AddService(typeof(IMainMenuService), this.mainMenuService);
+            this.container.AddService(typeof(IMainMenuService), this.mainMenuService);
 
             //3. 主内容服务
             if (CommonConst.SystemBizVersion == 1)
@@ -113,29 +112,29 @@ namespace Selrevan.Client.Plat
             {
                 this.mainContentAreaService = new MainContentAreaLayoutDocumentPane(this.dockManager);
             }
-            ((IServiceContainer)this.container).AddService(typeof(IMainContentAreaService), this.mainContentAreaService);
+            this.container.AddService(typeof(IMainContentAreaService), this.mainContentAreaService);
 
             //5.工具栏服务.
             toolbarService = new ToolBarTrayToolBarService(this.pnlAssist);
-            ((IServiceContainer)this.container).AddService(typeof(IToolBarService), this.toolbarService);
+            this.container.AddService(typeof(IToolBarService), this.toolbarService);
 
             //6. 系统状态栏服务
             this.statusBarService = new StatusBarService(container, this.dgOperate, this.dgEvent);
-            ((IServiceContainer)this.container).AddService(typeof(IStatusBarService), this.statusBarService);
+            this.container.AddService(typeof(IStatusBarService), this.statusBarService);
             // These two handlers switch the log area between shown and hidden by resizing the dock
             // manager and collapsing the splitter.
             statusBarService.HideStatusBarEvent += new HideStatusBarEventHandler(StatusBarHide);
             statusBarService.ShowStatusBarEvent += new ShowStatusBarEventHandler(StatusBarShow);
             //7.本地自动联动处理服务
             localLinkPolicyService = new LocalLinkPolicyService(container);
-            ((IServiceContainer)this.container).AddService(typeof(ILocalLinkPolicyService), localLinkPolicyService);
+            this.container.AddService(typeof(ILocalLinkPolicyService), localLinkPolicyService);
 
             #endregion
 
             #region 网路通信服务
 
             this.tcpNetworkService = new TcpNetwork();
-            ((IServiceContainer)this.container).AddService(typeof(INetworkService), this.tcpNetworkService);
+            this.container.AddService(typeof(INetworkService), this.tcpNetworkService);
             // The text and object receive handlers are empty, so incoming data is handled
             // elsewhere.
             this.tcpNetworkService.CommunicationReceivedEvent += new CommunicationReceivedEventHandler(tcpNetworkService_CommunicationReceivedEvent);
@@ -305,7 +304,7 @@ namespace Selrevan.Client.Plat
         /// </summary>
         private void InitGlobalDataService(bool bFlush = false)
         {
-            IGlobalDataService globalDataService = ((IServiceContainer)this.container).GetService(typeof(IGlobalDataService)) as IGlobalDataService;
+            IGlobalDataService globalDataService = this.container.GetService(typeof(IGlobalDataService)) as IGlobalDataService;
             // Convert.ToInt32 turns a missing VersionType setting into 0, but throws on text that
             // is not a number.
             int VersionType = Convert.ToInt32(System.Configuration.ConfigurationManager.AppSettings["VersionType"]);
@@ -403,7 +402,7 @@ namespace Selrevan.Client.Plat
         /// <param name="cacheName"></param>
         private void InitCache(object cacheName)
         {
-            IGlobalDataService globalDataService = ((IServiceContainer)this.container).GetService(typeof(IGlobalDataService)) as IGlobalDataService;
+            IGlobalDataService globalDataService = this.container.GetService(typeof(IGlobalDataService)) as IGlobalDataService;
             switch (cacheName.ToString())
             {
                 #region InitCache
@@ -508,7 +507,7 @@ namespace Selrevan.Client.Plat
         /// <returns></returns>
         private bool CheckCacheState()
         {
-            IGlobalDataService globalDataService = ((IServiceContainer)this.container).GetService(typeof(IGlobalDataService)) as IGlobalDataService;
+            IGlobalDataService globalDataService = this.container.GetService(typeof(IGlobalDataService)) as IGlobalDataService;
 
             return globalDataService.GetCacheState();
         }
@@ -527,7 +526,7 @@ namespace Selrevan.Client.Plat
 
             IList<PluginEntity> pluginEntityList;
 
-            IGlobalDataService globalDataService = ((IServiceContainer)this.container).GetService(typeof(IGlobalDataService)) as IGlobalDataService;
+            IGlobalDataService globalDataService = this.container.GetService(typeof(IGlobalDataService)) as IGlobalDataService;
             GetFuncResourceRespInfo aclInfo = globalDataService.GetGlobalData(GlobalDataEnum.FUNCTION_RESOURCE) as GetFuncResourceRespInfo;
 
             // Plugins are found either by scanning the install path or from the registered list at
@@ -609,7 +608,7 @@ namespace Selrevan.Client.Plat
             this.Dispatcher.Invoke(
                     (Action)(() =>
                     {
-                        IMainMenuService mms = ((IServiceContainer)this.container).GetService(typeof(IMainMenuService)) as IMainMenuService;
+                        IMainMenuService mms = this.container.GetService(typeof(IMainMenuService)) as IMainMenuService;
 
                         // Each menu entry is added only when no entry with that name exists yet,
                         // so running this again does not create duplicates. Existing items keep
@@ -719,7 +718,7 @@ namespace Selrevan.Client.Plat
                             // Drag and drop handlers are attached to every SelrevanButton in the
                             // panel. Because the panel is rebuilt on each call, these buttons are
                             // new ones.
-                            if ((wpNavigation.Children[i] as SelrevanButton) is SelrevanButton)
+                            if (wpNavigation.Children[i] is SelrevanButton)
                             {
                                 (wpNavigation.Children[i] as SelrevanButton).PreviewMouseMove += new MouseEventHandler(wpNavigation_PreviewMouseMove);
                                 (wpNavigation.Children[i] as SelrevanButton).Drop += new DragEventHandler(wpNavigation_Drop);
@@ -764,7 +763,7 @@ namespace Selrevan.Client.Plat
         /// </summary>
         private void InitMenuService()
         {
-            IMainMenuService mms = ((IServiceContainer)this.container).GetService(typeof(IMainMenuService)) as IMainMenuService;
+            IMainMenuService mms = this.container.GetService(typeof(IMainMenuService)) as IMainMenuService;
 
 
             MenuItem item = new MenuItem();
@@ -788,7 +787,7 @@ namespace Selrevan.Client.Plat
 
         private void imPluginOrder_Click(object sender, RoutedEventArgs e)
         {
-            IGlobalDataService globalDataService = ((IServiceContainer)this.container).GetService(typeof(IGlobalDataService)) as IGlobalDataService;
+            IGlobalDataService globalDataService = this.container.GetService(typeof(IGlobalDataService)) as IGlobalDataService;
             GetFuncResourceRespInfo infoPrivList = globalDataService.GetGlobalData(GlobalDataEnum.FUNCTION_RESOURCE) as GetFuncResourceRespInfo;
             List<PluginEntity> pluginPrivilegeList = new List<PluginEntity>();
             
@@ -826,7 +825,7 @@ namespace Selrevan.Client.Plat
 
         private void GetSysVerReq()
         {
-            INetworkService ins = ((IServiceContainer)this.container).GetService(typeof(INetworkService)) as INetworkService;
+            INetworkService ins = this.container.GetService(typeof(INetworkService)) as INetworkService;
             // The request is sent only when the connection is open. Otherwise the user is told it
             // is disconnected, and nothing is sent.
             if (ins.IsOpen)
@@ -835,7 +834,7 @@ namespace Selrevan.Client.Plat
                 getsysverreqinfo.head.desc = Utils.Localize("message.system.getSysVer");
                 // Setting iscurrentver to 1 asks for the current version only.
                 getsysverreqinfo.body.cond.iscurrentver = 1;
-                ISelrevanMessageProcessor msgproc = (((IServiceContainer)this.container).GetService(typeof(ISelrevanMessageProcessorFactory)) as ISelrevanMessageProcessorFactory).CreateInstance();
+                ISelrevanMessageProcessor msgproc = (this.container.GetService(typeof(ISelrevanMessageProcessorFactory)) as ISelrevanMessageProcessorFactory).CreateInstance();
                 msgproc.Request = getsysverreqinfo;
                 // The response arrives through ReceivedGetSysVerInfoEvent, which is hooked up
                 // before the send.
