@@ -84,7 +84,7 @@ namespace Selrevan.Client.Plat
 
                     StatNotifyRespBodyWithGroupName model = new StatNotifyRespBodyWithGroupName();
                     IGlobalDataService gds = container.GetService(typeof(IGlobalDataService)) as IGlobalDataService;
-                    Selrevan.Client.InfrastructureEntity.Entity.MachineEntity machine = new Selrevan.Client.InfrastructureEntity.Entity.MachineEntity();
+                    Selrevan.Client.InfrastructureEntity.Entity.MachineEntity machine;
                     if (item.addr.Contains("#"))
                     {
                         // An address containing '#' is matched by prefix: a machine whose own
@@ -161,7 +161,7 @@ namespace Selrevan.Client.Plat
             {
                 StatNotifyRespBodyWithGroupName model = new StatNotifyRespBodyWithGroupName();
                 IGlobalDataService gds = container.GetService(typeof(IGlobalDataService)) as IGlobalDataService;
-                Selrevan.Client.InfrastructureEntity.Entity.MachineEntity machine = new Selrevan.Client.InfrastructureEntity.Entity.MachineEntity();
+                Selrevan.Client.InfrastructureEntity.Entity.MachineEntity machine;
 
                 if (item.addr.Contains("#"))
                 {

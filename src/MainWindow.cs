@@ -182,8 +182,6 @@ namespace Selrevan.Client.Plat
 
         private void ResertSystem()
         {
-            var _fileName = Assembly.GetEntryAssembly().FullName;
-            var _exec = System.Environment.CurrentDirectory;
             System.Diagnostics.Process.Start(System.Windows.Forms.Application.StartupPath + string.Format("\\{0}.exe", Assembly.GetEntryAssembly().GetName().Name));
         }
 
@@ -419,8 +417,7 @@ namespace Selrevan.Client.Plat
                 EventInfoFilter = false;
                 dgEvent.ItemsSource = eventListWithGroupName;
             }
-            string _data = string.Empty;
-            _data = jsonSerilizer.Serialize<UserEventfilterLocalConfigEntity>(userEventfilterLocalConfigEntity);
+            string _data = jsonSerilizer.Serialize<UserEventfilterLocalConfigEntity>(userEventfilterLocalConfigEntity);
             // The current criteria are always stored, whether or not filtering is active, so the
             // choice survives a restart. The return value is whatever localStorageService.Save
             // returns.
@@ -472,7 +469,7 @@ namespace Selrevan.Client.Plat
         {
             // Only the width of the first navigation column is set to zero; btnShowNav is made
             // visible so the column can be restored.
-            layoutRoot.ColumnDefinitions[0].Width = layoutRoot.ColumnDefinitions[0].Width = new GridLength(0);
+            layoutRoot.ColumnDefinitions[0].Width = new GridLength(0);
             btnShowNav.Visibility = Visibility.Visible;
         }
 
@@ -624,7 +621,7 @@ namespace Selrevan.Client.Plat
             {
                 StatNotifyRespBodyWithGroupName temp = new StatNotifyRespBodyWithGroupName();
                 var globalDataService = container.GetService(typeof(IFramework.IGlobalDataService)) as IFramework.IGlobalDataService;
-                var machine = new InfrastructureEntity.Entity.MachineEntity();
+                InfrastructureEntity.Entity.MachineEntity machine;
                 // An address containing "#" is matched by prefix against the machine list, using
                 // the same separator rule as the filter, and machines whose mactypeno equals
                 // SW_SHOWDEFAULT are excluded. Other addresses must match exactly.

@@ -314,8 +314,7 @@ namespace Selrevan.Client.Plat
                 lbltitle.SetValue(Grid.ColumnProperty, 1);
                 lbltitle.HorizontalAlignment = HorizontalAlignment.Left;
                 lbltitle.VerticalAlignment = VerticalAlignment.Center;
-                var entitys = new List<MonitorPluginEntity>();
-                entitys = Selrevan.Client.Framework.PluginRegisterDiscover.GetMonitorVersionPlugins();
+                var entitys = Selrevan.Client.Framework.PluginRegisterDiscover.GetMonitorVersionPlugins();
                 // This expects at least one monitor plugin flagged IsSIDWIN; its title becomes the
                 // window caption label.
                 lbltitle.Content = entitys.Find(x => x.IsSIDWIN).PluginTitle;
@@ -678,7 +677,7 @@ namespace Selrevan.Client.Plat
         private void btnShowNav_Click(object sender, RoutedEventArgs e)
         {
             // Restores the navigation column to its 67-pixel width after it was collapsed.
-            this.layoutRoot.ColumnDefinitions[0].Width = this.layoutRoot.ColumnDefinitions[0].Width = new GridLength(67);
+            this.layoutRoot.ColumnDefinitions[0].Width = new GridLength(67);
             this.btnShowNav.Visibility = System.Windows.Visibility.Collapsed;
         }
         #endregion
