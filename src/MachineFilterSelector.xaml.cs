@@ -95,11 +95,11 @@ namespace Selrevan.Client.Plat
             if (networkservice.IsOpen)
             {
                 GetMachineReqInfo request = new GetMachineReqInfo();
-                request.head.type = 0;
+                request.head.type = ProtocolBase.Protocol_Type.Null;
                 request.head.fc = "getmachine_req";
                 // Each request gets a fresh GUID in "D" form, 36 characters with hyphens.
                 request.head.seq = Guid.NewGuid().ToString("D");
-                request.head.stat = 0;
+                request.head.stat = (int)StatEnum.Success;
                 request.head.desc = string.Format(Utils.Localize("ui.accessdoor.getmachine"));
                 // Nodes of type 2 are queried by groupid and all other nodes by staid; only one of
                 // the two is set.
@@ -143,7 +143,7 @@ namespace Selrevan.Client.Plat
             {
                 IJsonSerializerService serializer = container.GetService(typeof(IJsonSerializerService)) as IJsonSerializerService;
                 ProtocolBase pamretheader = serializer.Deserializ<ProtocolBase>(msg);
-                if (pamretheader.head.fc == "getmachine_resp" && pamretheader.head.stat == 0)
+                if (pamretheader.head.fc == "getmachine_resp" && pamretheader.head.stat == (int)StatEnum.Success)
                 {
                     var ret = serializer.Deserializ<GetMachineRespInfo>(msg);
                     List<GetMachineRespInfo.GetMachine> infoList = ret.body.machines;

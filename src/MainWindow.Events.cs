@@ -299,7 +299,7 @@ namespace Selrevan.Client.Plat
                 return;
             }
             NotifyMessageStatus notifyStatus;
-            if (protocolBaseResp.head.stat == 0 && protocolBaseResp.head.retcode == 0)
+            if (protocolBaseResp.head.stat == (int)StatEnum.Success && protocolBaseResp.head.retcode == (int)ResponseCode.Success)
             {
                 notifyStatus = NotifyMessageStatus.Success;
             }
@@ -532,7 +532,7 @@ namespace Selrevan.Client.Plat
                 ClientSyncMessageStatCode statCode = ins.Send<GetAlarmActiveReqInfo, GetAlarmActiveRespInfo>(getAlarmActiveReqInfo, ref getAlarmActiveRespInfo, 10000);
                 //请求成功
                 if (statCode == ClientSyncMessageStatCode.__ClientSyncMessageSuccess
-                    && getAlarmActiveRespInfo.head.stat == 0 && null != getAlarmActiveRespInfo && null != getAlarmActiveRespInfo.body
+                    && getAlarmActiveRespInfo.head.stat == (int)StatEnum.Success && null != getAlarmActiveRespInfo && null != getAlarmActiveRespInfo.body
                     && null != getAlarmActiveRespInfo.body.alarmactives)
                 {
                     // Invoke blocks until the merge has run on the grid's thread, so the list is

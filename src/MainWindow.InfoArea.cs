@@ -56,7 +56,7 @@ namespace Selrevan.Client.Plat
 
                 // Only a successful getalarmactive_resp (stat 0) is handled; other responses on
                 // this channel are ignored.
-                if (reqFormat.head.fc == "getalarmactive_resp" && reqFormat.head.stat == 0)
+                if (reqFormat.head.fc == "getalarmactive_resp" && reqFormat.head.stat == (int)StatEnum.Success)
                 {
                     GetAlarmActiveRespInfo respInfo = serializeService.Deserializ<GetAlarmActiveRespInfo>(msg);
 
@@ -492,7 +492,7 @@ namespace Selrevan.Client.Plat
                     request.head.type = ProtocolBase.Protocol_Type.plat2svr;
                     request.head.fc = "getioeventlog_req";
                     request.head.seq = System.Guid.NewGuid().ToString("D");
-                    request.head.stat = 0;
+                    request.head.stat = (int)StatEnum.Success;
                     request.head.desc = Selrevan.Client.Common.Utils.Localize("message.analysis.geteventlog");
 
                     // Fields set to an empty string or Int32.MinValue are left unused as search

@@ -45,7 +45,7 @@ namespace Selrevan.Client.Plat
                 // The message is deserialized first as ProtocolBase, to check the function code
                 // and status, before the full response type is read. The list window opens only on
                 // status 0.
-                if (headPro.head.fc == GetSysVersionRespInfo.GetIFC() && headPro.head.stat == 0)
+                if (headPro.head.fc == GetSysVersionRespInfo.GetIFC() && headPro.head.stat == (int)StatEnum.Success)
                 {
                     var objs = serializer.Deserializ<GetSysVersionRespInfo>(message);
                     var data = objs.body.vers;
@@ -553,7 +553,7 @@ namespace Selrevan.Client.Plat
             req.body.cond.datacode = "PluginOrderCode";
             req.body.cond.modulename = "MainWindow";
             GetMapIconGroupRespInfo respinfo = null;
-            if (networkService.Send<GetMapIconGroupReqInfo, GetMapIconGroupRespInfo>(req, ref respinfo, 10000) == 0)
+            if (networkService.Send<GetMapIconGroupReqInfo, GetMapIconGroupRespInfo>(req, ref respinfo, 10000) == IFramework.ClientSyncMessageStatCode.__ClientSyncMessageSuccess)
             {
                 if (respinfo.body.data.Length > 5)
                 {
