@@ -118,8 +118,8 @@ namespace Selrevan.Client.Plat
                 request.body.cond.machinetypeid = "";
                 request.body.cond.mactypenofilter = this.MachineTypeNoList;//不显示指定的类型
 
-                ISelrevanMessageProcessorFactory socketfactory = container.GetService(typeof(ISelrevanMessageProcessorFactory)) as ISelrevanMessageProcessorFactory;
-                ISelrevanMessageProcessor processor = socketfactory.CreateInstance();
+                ISelrevanMessageProcessorFactory processorFactory = container.GetService(typeof(ISelrevanMessageProcessorFactory)) as ISelrevanMessageProcessorFactory;
+                ISelrevanMessageProcessor processor = processorFactory.CreateInstance();
                 processor.Request = request;
                 processor.ResponseProcessorMessageEvent += new CommunicationReceivedMSGEventHandler(this.ReceivedGetMachineInfoEvent);
                 networkservice.BeginSend(processor);
@@ -142,8 +142,8 @@ namespace Selrevan.Client.Plat
             try
             {
                 IJsonSerializerService serializer = container.GetService(typeof(IJsonSerializerService)) as IJsonSerializerService;
-                ProtocolBase pamretheader = serializer.Deserializ<ProtocolBase>(msg);
-                if (pamretheader.head.fc == "getmachine_resp" && pamretheader.head.stat == (int)StatEnum.Success)
+                ProtocolBase respHeader = serializer.Deserializ<ProtocolBase>(msg);
+                if (respHeader.head.fc == "getmachine_resp" && respHeader.head.stat == (int)StatEnum.Success)
                 {
                     var ret = serializer.Deserializ<GetMachineRespInfo>(msg);
                     List<GetMachineRespInfo.GetMachine> infoList = ret.body.machines;
@@ -152,21 +152,21 @@ namespace Selrevan.Client.Plat
                         List<MachineEntity> machineList = new List<MachineEntity>();
                         foreach (GetMachineRespInfo.GetMachine entity in infoList)
                         {
-                            var acsdoor = new MachineEntity();
-                            acsdoor.Id=entity.id;
-                            acsdoor.StationId=entity.staid;
-                            acsdoor.StationName=entity.satname;
-                            acsdoor.TypeId=entity.mactypeid;
-                            acsdoor.TypeName=entity.mactypename;
-                            acsdoor.Address=entity.addr;
-                            acsdoor.SN=entity.sn;
-                            acsdoor.ParentId=entity.pid;
-                            acsdoor.ParentName=entity.pname;
-                            acsdoor.GroupId=entity.gid;
-                            acsdoor.GroupName=entity.gname;
-                            acsdoor.Priv=entity.priv;
-                            acsdoor.Name = entity.name;
-                            machineList.Add(acsdoor);
+                            var machine = new MachineEntity();
+                            machine.Id=entity.id;
+                            machine.StationId=entity.staid;
+                            machine.StationName=entity.satname;
+                            machine.TypeId=entity.mactypeid;
+                            machine.TypeName=entity.mactypename;
+                            machine.Address=entity.addr;
+                            machine.SN=entity.sn;
+                            machine.ParentId=entity.pid;
+                            machine.ParentName=entity.pname;
+                            machine.GroupId=entity.gid;
+                            machine.GroupName=entity.gname;
+                            machine.Priv=entity.priv;
+                            machine.Name = entity.name;
+                            machineList.Add(machine);
                         }
 
                         // Grid updates go through the Dispatcher so that they run on the UI

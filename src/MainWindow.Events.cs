@@ -91,8 +91,8 @@ namespace Selrevan.Client.Plat
                         // address contains '#' must start the event address followed by '-',
                         // otherwise followed by '#'. For example, machine "A1" matches event
                         // "A1#3", and machine "A1#3" matches "A1#3-2". Machines whose mactypeno
-                        // equals SW_SHOWDEFAULT are never matched this way.
-                        machine = gds.GetGlobalDataMachineList().FirstOrDefault(x => item.addr.IndexOf(x.address.Contains("#") ? string.Format("{0}-", x.address) : string.Format("{0}#", x.address)) == 0 && x.mactypeno != SW_SHOWDEFAULT);
+                        // equals 10 are never matched this way.
+                        machine = gds.GetGlobalDataMachineList().FirstOrDefault(x => item.addr.IndexOf(x.address.Contains("#") ? string.Format("{0}-", x.address) : string.Format("{0}#", x.address)) == 0 && x.mactypeno != 10);
                     }
                     else
                     {
@@ -165,7 +165,7 @@ namespace Selrevan.Client.Plat
 
                 if (item.addr.Contains("#"))
                 {
-                    machine = gds.GetGlobalDataMachineList().FirstOrDefault(x => item.addr.IndexOf(x.address.Contains("#") ? string.Format("{0}-", x.address) : string.Format("{0}#", x.address)) == 0 && x.mactypeno != SW_SHOWDEFAULT);
+                    machine = gds.GetGlobalDataMachineList().FirstOrDefault(x => item.addr.IndexOf(x.address.Contains("#") ? string.Format("{0}-", x.address) : string.Format("{0}#", x.address)) == 0 && x.mactypeno != 10);
                 }
                 else {
                     machine = gds.GetGlobalDataMachineList().FirstOrDefault(x => item.addr == x.address);
@@ -291,10 +291,10 @@ namespace Selrevan.Client.Plat
 
         private void AddOperateInfo(ProtocolBase protocolBaseResp, string responseMessage)
         {
-            // A retcode field of -1 lets every message through. Any other value keeps only
+            // A selectedStatCode of -1 lets every message through. Any other value keeps only
             // messages whose head.stat equals it, so the operation list can be narrowed to one
             // server status code.
-            if (retcode != -1 && protocolBaseResp.head.stat != retcode)
+            if (selectedStatCode != -1 && protocolBaseResp.head.stat != selectedStatCode)
             {
                 return;
             }

@@ -624,11 +624,11 @@ namespace Selrevan.Client.Plat
                     // Walks up the parent chain from the found group until it reaches a group
                     // whose Level is 1 or below; each step appends the parent, so for a level-3
                     // group the list ends as [level 3, level 2, level 1].
-                    int lrcnt = GroupOfThisMachine.Last().Level;
-                    while (lrcnt > 1)
+                    int level = GroupOfThisMachine.Last().Level;
+                    while (level > 1)
                     {
                         GroupOfThisMachine.Add(Group.Find(p => p.Id == GroupOfThisMachine.Last().ParentID));
-                        lrcnt = GroupOfThisMachine.Last().Level;
+                        level = GroupOfThisMachine.Last().Level;
                     }
                 }
 
@@ -659,13 +659,13 @@ namespace Selrevan.Client.Plat
             // pattern occurs anywhere in the event address wins.
             if (EventAddr.Contains("#"))
             {
-                var machage = globalDataService.GetGlobalDataMachineList().FirstOrDefault(x => EventAddr.Contains(x.address + "-"));
-                gid = machage == null ? "" : machage.groupid;
+                var machine = globalDataService.GetGlobalDataMachineList().FirstOrDefault(x => EventAddr.Contains(x.address + "-"));
+                gid = machine == null ? "" : machine.groupid;
             }
             else
             {
-                var machage = globalDataService.GetGlobalDataMachineList().FirstOrDefault(x => EventAddr.Contains(x.address + "#"));
-                gid = machage == null ? "" : machage.groupid;
+                var machine = globalDataService.GetGlobalDataMachineList().FirstOrDefault(x => EventAddr.Contains(x.address + "#"));
+                gid = machine == null ? "" : machine.groupid;
             }
             // An address that matches no machine, or a machine with an empty group id, gives an
             // empty group name without looking up groups.

@@ -437,7 +437,7 @@ namespace Selrevan.Client.Plat
             // FeatureControl settings are per-process
             var fileName = Path.GetFileName(Process.GetCurrentProcess().MainModule.FileName);
 
-            var mode = GeoEmulationModee(ieVersion);
+            var mode = GetEmulationMode(ieVersion);
             var featurePrefix = "HKEY_CURRENT_USER\\Software\\Microsoft\\Internet Explorer\\Main\\FeatureControl\\";
             Registry.SetValue(
                 featurePrefix + "FEATURE_BROWSER_EMULATION"
@@ -490,7 +490,7 @@ namespace Selrevan.Client.Plat
         /// </summary>
         /// <param name="browserVersion"></param>
         /// <returns></returns>
-        private static uint GeoEmulationModee(int browserVersion)
+        private static uint GetEmulationMode(int browserVersion)
         {
             uint mode = 11000; // Internet Explorer 11. Webpages are displayed in IE11 edge mode, regardless of the !DOCTYPE directive. (supported after Win8)
             switch (browserVersion)

@@ -296,7 +296,7 @@ namespace Selrevan.Client.Plat
         /// <summary>
         /// Set by the start-up cache loads (ThreadFinish) to release InitGlobalDataService.
         /// </summary>
-        private AutoResetEvent myEvent = new AutoResetEvent(false);
+        private AutoResetEvent cachesLoadedEvent = new AutoResetEvent(false);
 
         /// <summary>
         /// This uses the container's global data service, which is the one registered in
@@ -372,7 +372,7 @@ namespace Selrevan.Client.Plat
                     ThreadPool.QueueUserWorkItem(InitCache, item);
                 }
                 //循环检验是否加载完全部线程
-                myEvent.WaitOne();
+                cachesLoadedEvent.WaitOne();
                 #endregion
             }
         }
@@ -393,7 +393,7 @@ namespace Selrevan.Client.Plat
                 // queued, so that is 2, which matches the two work items that call ThreadFinish.
                 // The other four cases return without signalling, so adding a name that signals,
                 // or removing one, changes when the UI thread wakes.
-                myEvent.Set();//控制所有线程执行后再初始化视图层
+                cachesLoadedEvent.Set();//控制所有线程执行后再初始化视图层
             }
         }
         /// <summary>

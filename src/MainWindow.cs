@@ -428,9 +428,9 @@ namespace Selrevan.Client.Plat
 
         private void StatusCode_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // A retcode of -1 means no status filter, and the grid shows the whole operaList.
-            retcode = StatusCode.SelectedValue == null ? -1 : (int)StatusCode.SelectedValue;
-            if (retcode != -1)
+            // A selectedStatCode of -1 means no status filter, and the grid shows the whole operaList.
+            selectedStatCode = StatusCode.SelectedValue == null ? -1 : (int)StatusCode.SelectedValue;
+            if (selectedStatCode != -1)
             {
                 FilterList.Clear();
                 var convert = new OperateSatatusConverter();
@@ -624,10 +624,10 @@ namespace Selrevan.Client.Plat
                 InfrastructureEntity.Entity.MachineEntity machine;
                 // An address containing "#" is matched by prefix against the machine list, using
                 // the same separator rule as the filter, and machines whose mactypeno equals
-                // SW_SHOWDEFAULT are excluded. Other addresses must match exactly.
+                // 10 are excluded. Other addresses must match exactly.
                 if (info.addr.Contains("#"))//摄像机
                 {
-                    machine = globalDataService.GetGlobalDataMachineList().FirstOrDefault(x => info.addr.IndexOf(x.address.Contains("#") ? x.address + "-" : x.address + "#") == 0 && x.mactypeno != SW_SHOWDEFAULT);
+                    machine = globalDataService.GetGlobalDataMachineList().FirstOrDefault(x => info.addr.IndexOf(x.address.Contains("#") ? x.address + "-" : x.address + "#") == 0 && x.mactypeno != 10);
                 }
                 else
                 {

@@ -174,7 +174,7 @@ namespace Selrevan.Client.Plat
         /// </summary>
         private List<StatNotifyRespBody> noTimelyEventList = new List<StatNotifyRespBody>();//等待处理的消防数据缓存
         private List<IEventInfo> noTimelyAlarmList = new List<IEventInfo>();//等待处理的报警数据缓存
-        private int retcode = -1;//消息接受服务连接状态
+        private int selectedStatCode = -1;//操作记录过滤的状态码，-1为全部
         private List<DicItemEntity> dicItemList = new List<DicItemEntity>();//缓存字典表
         private List<MachineEntity> machines = new List<MachineEntity>();//待监控的机器列表
         #endregion
