@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.ComponentModel.Design;
 using System.Configuration;
 using Selrevan.Client.IFramework;
 
@@ -39,9 +38,8 @@ namespace Selrevan.Client.Plugins.UserAuthentication
         {
             Raise(Loading);
             form = new AuthenForm(Application);
-            IServiceContainer services = (IServiceContainer)Application;
-            services.RemoveService(typeof(IAuthenticationFormService));
-            services.AddService(typeof(IAuthenticationFormService), form);
+            Application.RemoveService(typeof(IAuthenticationFormService));
+            Application.AddService(typeof(IAuthenticationFormService), form);
             Status = PluginStatus.Loaded;
             Raise(Loaded);
         }
@@ -61,7 +59,7 @@ namespace Selrevan.Client.Plugins.UserAuthentication
         public void UnLoad()
         {
             Raise(UnLoading);
-            ((IServiceContainer)Application).RemoveService(typeof(IAuthenticationFormService));
+            Application.RemoveService(typeof(IAuthenticationFormService));
             if (form != null)
             {
                 form.Close();

@@ -43,8 +43,8 @@ namespace Selrevan.Client.Stubs
 
         private GetMachineRespInfo.GetMachine ToGetMachine(JObject machine)
         {
-            JObject station = FindRow("stations", "id", (string)(string)machine["staid"]);
-            JObject group = FindRow("groups", "id", (string)(string)machine["groupid"]);
+            JObject station = FindRow("stations", "id", (string)machine["staid"]);
+            JObject group = FindRow("groups", "id", (string)machine["groupid"]);
             GetMachineRespInfo.GetMachine result = new GetMachineRespInfo.GetMachine();
             result.id = (string)machine["id"];
             result.name = (string)machine["name"];

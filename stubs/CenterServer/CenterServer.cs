@@ -190,7 +190,7 @@ namespace Selrevan.Client.Stubs
                 WriteLog(string.Format("malformed {0}: {1}", fc, ex.Message));
                 return Failed(fc, seq, "malformed request: " + ex.Message);
             }
-            FillReplyHead(reply, fc, seq, 0);
+            FillReplyHead(reply, fc, seq, (int)StatEnum.Success);
             if (reply.head.desc == null)
             {
                 reply.head.desc = desc;
